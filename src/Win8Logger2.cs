@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using System.Linq;
+using System.Text;
+using Windows.Storage;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using Windows.Web.Http;
+using Windows.Security.Credentials;
+using Windows.Security.Cryptography.Core;
+using Windows.Security.Cryptography;
+using Windows.Storage.Streams;
+using Windows.Web.Http.Filters;
+using Windows.Web.Http.Headers;
+using Newtonsoft.Json;
+using Windows.Foundation;
+using Windows.Foundation.Metadata;
+using System.Runtime.InteropServices;
+using Windows.ApplicationModel;
+using Windows.Storage.Pickers;
+
+namespace SoltaLix
+{
+    [MarshalingBehavior(MarshalingType.Agile)]
+    [Threading(ThreadingModel.Both)]
+    [Static(typeof(IWin8LoggerStatic), 0x1000000u)]
+    [Version(0x1000000)]
+    internal sealed class Win8Logger2 : IWin8LoggerClass
+    {
+
+        private const string KEY_filters = "logFilters";
+        private const string KEY_logLevel = "logLevel";
+        private const string KEY_capture = "logCapture";
+        private const string KEY_maxFileSize = "logMaxFileSize";
+
+        private const string LOG_FILE_1 = "DataFolder\\wl.log.txt";
+        private const string LOG_FILE_2 = "DataFolder\\wl.log2.txt";
+        private const string LOG_FILE_SEND_1 = "DataFolder\\wl.log.txt.send";
+        private const string LOG_FILE_SEND_2 = "DataFolder\\wl.log2.txt.send";
+        private const string ANALYTICS_FILE_1 = "wl.analytics.txt";
+        private const string ANALYTICS_FILE_2 = "wl.analytics2.txt";
+        private const string FOLDER = "DataFolder";
+
+        private static bool captureStuff = true;
+        private static bool captureAnalytics = true;
+        private static int maxFileSize = 100000;
+
+        private static LogLevel level = LogLevel.NONE;
+        private static LogLevel DEFAULT_level = LogLevel.FATAL;
+        private static IDictionary<string, LogLevel> /* string:Level */ filters = new Dictionary<string, LogLevel>();
+        private string package = "NONE";
+        private static IDictionary<string, Win8Logger2> instances = new Dictionary<string, Win8Logger2>();
+
+        private Win8Logger2(string pkg)
+        {
+            package = (pkg == null || pkg.Trim().Equals("")) ? "NONE" : pkg.Trim();
+        }
+
+        public static Win8Logger2 getInstance([In]string pkg)
+        {
+            Win8Logger2 logger = null;
+
+            if (!instances.TryGetValue(pkg, out logger))
+            {
+                 logger = new Win8Logger2(pkg);  
+            }
+
+            return logger;
+
+
+            
+        }
+
+        public static void setFilters([In]IDictionary<string, LogLevel> _filters) /* string:Level */ 
+        {
+            filters = _filters;
+        }
+
+        public static IDictionary<string, LogLevel> /* string:Level */ getFilters()
+        {
+            IDictionary<string, LogLevel> rslt = filters;
+            return rslt;
+        }
+
+        public static void setLevel([In]LogLevel desiredLevel)
+        {
+            level = desiredLevel;
+        }
+
+        public static LogLevel getLevel()
+        {
+                LogLevel rslt = ((level).Equals(LogLevel.NONE)) ? DEFAULT_level : level;
+                return rslt;
+        }
+
+        public static void setCapture([In]bool capture)
+        {
+            captureStuff = capture;
+        }
+
+        public static bool getCapture()
+        {
+            bool rslt = captureStuff;
+            return rslt;
+        }
+
+        public static void setMaxFileSize([In]int fileSize)
+        {
+            maxFileSize = fileSize;
+        }
+
+        public static int getMaxFileSize()
+        {
+            return maxFileSize;
+        }
+
+        private string getTimeStamp()
+        {
+            string date, month, year, time, result;
+
+            date = DateTime.Today.Day.ToString();
+            month = DateTime.Today.Month.ToString();
+            year = DateTime.Today.Year.ToString();
+            time = DateTime.Now.TimeOfDay.ToString();
+            result = date + "-" + month + "-" + year + " " + time;
+
+            return result;
+        }
+
+        public void trace(string text)
+        {
+            LogLevel level = getLevel();
+            if (((int)level) >= 600)
+            {
+                LoggerObject loggerObject;
+                 loggerObject = new LoggerObject(getTimeStamp(), "trace", package, text, null);
+                 string jsonLog = JsonConvert.SerializeObject(loggerObject);
+                
+                writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
+            }
+        }
+
+        public void debug(string text)
+        {
+            LogLevel level = getLevel();
+            if (((int)level) >= 500)
+            {
+                LoggerObject loggerObject;
+
+                loggerObject = new LoggerObject(getTimeStamp(), "debug", package, text, null);
+                string jsonLog = JsonConvert.SerializeObject(loggerObject);
+
+                writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
+            }
+        }
+
+        public void log(string text)
+        {
+            LogLevel level = getLevel();
+            if (((int)level) >= 400)
+            {
+                LoggerObject loggerObject;
+
+                 loggerObject = new LoggerObject(getTimeStamp(), "log", package, text, null);
+                string jsonLog = JsonConvert.SerializeObject(loggerObject);
+                
+                writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
+            }
+        }
+
+        public void info(string text)
+        {
+            LogLevel level = getLevel();
+            if (((int)level) >= 300)
+            {
+                LoggerObject loggerObject;
+
+                 loggerObject = new LoggerObject(getTimeStamp(), "info", package, text, null);
+                string jsonLog = JsonConvert.SerializeObject(loggerObject);
+
+                writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
+            }
+        }
+
+        public void warn(string text)
+        {
+            LogLevel level = getLevel();
+            if (((int)level) >= 200)
+            {
+                LoggerObject loggerObject;
+
+                loggerObject = new LoggerObject(getTimeStamp(), "warn", package, text, null);
+                string jsonLog = JsonConvert.SerializeObject(loggerObject);
+
+                writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
+            }
+        }
+
+        public void error(string text)
+        {
+            LogLevel level = getLevel();
+            if (((int)level) >= 100)
+            {
+                LoggerObject loggerObject;
+
+                loggerObject = new LoggerObject(getTimeStamp(), "error", package, text, null);
+                string jsonLog = JsonConvert.SerializeObject(loggerObject);
+
+                writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
+            }
+        }
+
+        public void fatal(string text)
+        {
+            LogLevel level = getLevel();
+            if (((int)level) >= 50)
+            {
+                LoggerObject loggerObject;
+
+                loggerObject = new LoggerObject(getTimeStamp(), "fatal", package, text, null);
+                string jsonLog = JsonConvert.SerializeObject(loggerObject);
+
+                writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
+            }
+        }
+
+        public void analytics(string text)
+        {
+            LogLevel level = getLevel();
+            if (((int)level) >= 25)
+            {
+                LoggerObject loggerObject;
+
+                loggerObject = new LoggerObject(getTimeStamp(), "analytics", package, text, null);
+                string jsonLog = JsonConvert.SerializeObject(loggerObject);
+
+                
+                writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
+            }
+            }
+
+        private static void writeToLocalAppStorage(string text, string file)
+        {
+        }
+
+        public static void checkFileSize()
+        {
+        }
+
+        public static string readFromIsolatedStorage()
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+
+                return stringBuilder.ToString();
+        }
+
+        private static long getFileSize()
+        {
+            long result = 0; 
+
+            return result;
+        }
+
+        public static void deleteLogData()
+        {
+
+        }
+
+        private static string DictToJson(IDictionary<string, object> dict)
+        {
+            return JsonConvert.SerializeObject(dict, Formatting.Indented,
+            new JsonSerializerSettings
+            {
+                TypeNameHandling = TypeNameHandling.All,
+                TypeNameAssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple
+            });
+        }
+    }
+}

@@ -13,7 +13,6 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Storage;
 using Windows.ApplicationModel;
 
-using Windows.Data.Json;
 using AuthWinRT;
 using Newtonsoft.Json;
 

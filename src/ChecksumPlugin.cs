@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Storage;
 using Windows.ApplicationModel;
-using Windows.Data.Json;
 using Newtonsoft.Json;
 
 namespace SoltaLix

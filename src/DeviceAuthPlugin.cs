@@ -4,17 +4,12 @@ using Windows.Foundation.Metadata;
 using System.Runtime.InteropServices;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Windows.Web.Http;
-using Windows.Security.Credentials;
 using Windows.Security.Cryptography.Core;
 using Windows.Security.Cryptography;
 using Windows.Storage.Streams;
-using Windows.Web.Http.Filters;
-using Windows.Web.Http.Headers;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using Windows.Storage;
-using Windows.Storage.Pickers;
 
 namespace SoltaLix {
     [MarshalingBehavior(MarshalingType.Agile)]
@@ -23,14 +18,44 @@ namespace SoltaLix {
     [Version(0x1000000)]
     [Activatable(0x1000000)]
     public sealed class DeviceAuthPlugin : IDeviceAuthPluginClass, IStringable {
-        public extern DeviceAuthPlugin();
-        public static extern IAsyncOperation<PluginResult> clearDeviceCertCredentials([In] string provisioningEntity);
-        public static extern IAsyncOperation<PluginResult> init();
-        public static extern IAsyncOperation<PluginResult> isCertificateExists([In] string provisioningEntity);
-        public static extern IAsyncOperation<PluginResult> saveCertificate([In] string provisioningEntity, [In] string certString, [In] string realm);
-        public static extern IAsyncOperation<PluginResult> signCsr([In] string csrData, [In] string provisioningEntity);
-        public static extern IAsyncOperation<PluginResult> signDeviceAuth([In] string payloadJSON, [In] string provisioningEntity, [In] string isProvisioningEnabled);
-        extern string IStringable.ToString();
+        public DeviceAuthPlugin()
+        {
+        }
+
+        public static IAsyncOperation<PluginResult2> clearDeviceCertCredentials([In] string provisioningEntity)
+        {
+            return DeviceAuthPluginImpl.clearDeviceCertCredentials(provisioningEntity);
+        }
+
+        public static IAsyncOperation<PluginResult2> init()
+        {
+            return DeviceAuthPluginImpl.init();
+        }
+
+        public static IAsyncOperation<PluginResult2> isCertificateExists([In] string provisioningEntity)
+        {
+            return DeviceAuthPluginImpl.isCertificateExists(provisioningEntity);
+        }
+
+        public static IAsyncOperation<PluginResult2> saveCertificate([In] string provisioningEntity, [In] string certString, [In] string realm)
+        {
+            return DeviceAuthPluginImpl.saveCertificate(provisioningEntity, certString, realm);
+        }
+
+        public static IAsyncOperation<PluginResult2> signCsr([In] string csrData, [In] string provisioningEntity)
+        {
+            return DeviceAuthPluginImpl.signCsr(csrData, provisioningEntity);
+        }
+
+        public static IAsyncOperation<PluginResult2> signDeviceAuth([In] string payloadJSON, [In] string provisioningEntity, [In] string isProvisioningEnabled)
+        {
+            return DeviceAuthPluginImpl.signDeviceAuth(payloadJSON, provisioningEntity, isProvisioningEnabled);
+        }
+
+        string IStringable.ToString()
+        {
+            return ToString();
+        }
 
     }
 }

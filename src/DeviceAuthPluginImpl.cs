@@ -6,7 +6,6 @@ using Windows.Foundation.Metadata;
 using Windows.Security.Cryptography;
 using Windows.Storage;
 using Windows.Storage.Streams;
-using Windows.UI.Popups;
 using Windows.Security.Cryptography.Core;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;

@@ -1,6 +1,5 @@
 using System.Net.Http;
 using Windows.Foundation;
-using AuthWin;
 
 namespace SoltaLix
 {

@@ -210,7 +210,7 @@ namespace SoltaLix
                     Task t = response.Content.ReadAsStreamAsync().ContinueWith(x =>
                     {
                         var temp = x.Result;
-                        Stream gzipStream = new SharpCompress.Compressor.Deflate.GZipStream(temp, SharpCompress.Compressor.CompressionMode.Decompress);
+                        Stream gzipStream = new SharpCompress.Compressors.Deflate.GZipStream(temp, SharpCompress.Compressors.CompressionMode.Decompress);
                         StreamReader reader = new StreamReader(gzipStream);
 
                         responseBody = reader.ReadToEnd();

@@ -11,28 +11,28 @@ namespace SoltaLix
     {
         public static void deleteCookie([In] string name, [In] string url)
         {
-            OAuthCookieHandlerSimple.OAuthCookieHandler.deleteCookie(name, url);
+            OAuthUtilsPlugin2.deleteCookie(name, url);
         }
 
         public static string getCookies([In] string url)
         {
-            return OAuthCookieHandlerSimple.OAuthCookieHandler.getCookies(url);
+            return OAuthUtilsPlugin2.getCookies(url);
         }
 
-        public static IAsyncOperation<PluginResult> getModulusAndExponent([In] string keyPair)
+        public static IAsyncOperation<PluginResult2> getModulusAndExponent([In] string keyPair)
         {
-            Func<CancellationToken, Task<PluginResult>> func = async (token) => await OAuthUtils.getModulusAndExponent(keyPair);
+            Func<CancellationToken, Task<PluginResult2>> func = async (token) => await OAuthUtilsPlugin2.getModulusAndExponent(keyPair);
             return AsyncInfo.Run(func);
         }
 
         public static string getWlSessionId()
         {
-            return OAuthCookieHandlerSimple.OAuthCookieHandler.getWlSessionId();
+            return OAuthUtilsPlugin2.getWlSessionId();
         }
 
-        public static IAsyncOperation<PluginResult> setCookie([In] string cookieStr, [In] string url)
+        public static IAsyncOperation<PluginResult2> setCookie([In] string cookieStr, [In] string url)
         {
-            Func<CancellationToken, Task<PluginResult>> func = async (token) => await OAuthCookieHandlerSimple.OAuthCookieHandler.setCookie(cookieStr, url);
+            Func<CancellationToken, Task<PluginResult2>> func = async (token) => await OAuthUtilsPlugin2.setCookie(cookieStr, url);
             return AsyncInfo.Run(func);
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using Windows.Storage;
 
 namespace SoltaLix
@@ -19,7 +20,7 @@ namespace SoltaLix
             {
                 values = new Dictionary<string, string>();
 
-                loadProperties(filename);
+                loadProperties(filename).Wait();
 
             }
             catch (Exception)
@@ -49,7 +50,7 @@ namespace SoltaLix
             }
         }
 
-        private async void loadProperties(String filename)
+        private async Task loadProperties(String filename)
         {
             try
             {

@@ -19,7 +19,6 @@ using Windows.ApplicationModel;
 
 
 using System.IO;
-using Windows.Data.Json;
 using Newtonsoft.Json.Linq;
 using Windows.Security.Cryptography;
 using Windows.Storage.Streams;

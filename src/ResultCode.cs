@@ -8,7 +8,7 @@ namespace SoltaLix
 /// 2 - ERROR
 /// </summary>
 [Version(0x1000000)]
-internal enum ResultCode
+public enum ResultCode
     {
 NO_RESULT = 0,
 OK = 1,

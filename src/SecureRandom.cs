@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Security.Cryptography;
 
-using Windows.Data.Json;
 using Newtonsoft.Json;
 
 namespace SoltaLix

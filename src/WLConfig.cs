@@ -1,6 +1,5 @@
 using Windows.Foundation;
 using Windows.Foundation.Collections;
-using AuthWin;
 
 namespace SoltaLix
 {
@@ -19,77 +18,77 @@ namespace SoltaLix
         string getAppId(
         )
         {
-            return "YOUR_APP_ID";
+            return WLConfig2.getWLConfig().getAppId();
         }
 
         public
         string getApplicationVersion(
         )
         {
-            return "1.0.0";
+            return WLConfig2.getWLConfig().getApplicationVersion();
         }
 
         public
         string getAppURL(
         )
         {
-            return null;
+            return WLConfig2.getWLConfig().getAppURL();
         }
 
         public
         string getContext(
         )
         {
-            return WLConfigHelper.CONTEXT;
+            return WLConfig2.getWLConfig().getContext();
         }
 
         public
         string getEnvironment(
         )
         {
-            return WLConfigHelper.ENVIRONMENT;
+            return WLConfig2.getWLConfig().getEnvironment();
         }
 
         public
         string getHost(
         )
         {
-            return WLConfigHelper.HOST;
+            return WLConfig2.getWLConfig().getHost();
         }
 
         public
         string getPort(
         )
         {
-            return WLConfigHelper.PORT;
+            return WLConfig2.getWLConfig().getPort();
         }
 
         public
         string getProtocol(
         )
         {
-            return WLConfigHelper.PROTOCOL;
+            return WLConfig2.getWLConfig().getProtocol();
         }
 
         public
         string getRootURL(
         )
         {
-            return null;
+            return WLConfig2.getWLConfig().getRootURL();
         }
 
         public
         string getTestWebResourceChecksumFlag(
         )
         {
-            return WLConfigHelper.TEST_WEB_RESOURCE_CHECKSUM;
+            return WLConfig2.getWLConfig().getTestWebResourceChecksumFlag();
         }
 
         public
         string getWebResourceIgnoredExts(
         )
         {
-            return WLConfigHelper.WEB_RESOURCE_IGNORED_EXTENSIONS;
+            return WLConfig2.getWLConfig().getWebResourceIgnoredExts();
         }
     }
 }

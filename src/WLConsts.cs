@@ -43,7 +43,7 @@ namespace SoltaLix
         internal static readonly String WL_SERVER_PROTOCOL_NOT_FOUND = "wlServerProtocol property not found in mfpclient.properties. Add the wlServerProtocol property to the mfpclient.properties file.";
         internal static readonly String WLHOST_NOT_FOUND = "wlServerHost property not found in mfpclient.properties. Add the wlServerHost property to the mfpclient.properties file.";
         internal static readonly String WL_SERVER_PORT_NOT_FOUND = "wlServerPort property not found in mfpclient.properties. Add the wlServerPort property to the mfpclient.properties file.";
-        internal static readonly String WL_SERVER_CONTEXT_NOT_FOUND = "wlEnvironment property not found in mfpclient.properties. Add the wlEnvironment property to the mfpclient.properties file.";
+        internal static readonly String WL_SERVER_CONTEXT_NOT_FOUND = "wlServerContext property not found in mfpclient.properties. Add the wlServerContext property to the mfpclient.properties file.";
         internal static readonly String WL_APP_VERSION_NOT_FOUND = "wlAppVersion property not found in mfpclient.properties. Add the wlAppVersion property to the mfpclient.properties file.";
         internal static readonly String WL_ENVIRONMENT_NOT_FOUND = "wlEnvironment property not found in mfpclient.properties. Add the wlEnvironment property to the mfpclient.properties file.";
     }

@@ -119,8 +119,8 @@ namespace SoltaLix
             CryptographicKey key = provider.CreateKeyPair((uint)Math.Max(rsaKeySize, 2048));
             String privateKey = CryptographicBuffer.EncodeToBase64String(key.Export());
             String publicKey = CryptographicBuffer.EncodeToBase64String(key.ExportPublicKey());
-            String encryptedPrivateKey = Cipher.Encrypt(privateKey, WLConsts.PASSWORD);
-            String encryptedPublicKey = Cipher.Encrypt(publicKey, WLConsts.PASSWORD);
+            String encryptedPrivateKey = EncryptionProvider.Encrypt(privateKey, WLConsts.PASSWORD);
+            String encryptedPublicKey = EncryptionProvider.Encrypt(publicKey, WLConsts.PASSWORD);
             __storeInAppSetting(PUBLIC_KEY, encryptedPublicKey);
             __storeInAppSetting(PRIVATE_KEY, encryptedPrivateKey);
 
@@ -136,7 +136,7 @@ namespace SoltaLix
         protected IBuffer getPrivateKey()
         {
             String data = __getFromAppSetting(PRIVATE_KEY);
-            String decryptedData = Cipher.Decrypt(data, WLConsts.PASSWORD);
+            String decryptedData = EncryptionProvider.Decrypt(data, WLConsts.PASSWORD);
             IBuffer privateKey = CryptographicBuffer.DecodeFromBase64String(decryptedData);
             return privateKey;
         }
@@ -145,7 +145,7 @@ namespace SoltaLix
         {
 
             String data = __getFromAppSetting(PUBLIC_KEY);
-            String decryptedData = Cipher.Decrypt(data, WLConsts.PASSWORD);
+            String decryptedData = EncryptionProvider.Decrypt(data, WLConsts.PASSWORD);
             IBuffer publicKey = CryptographicBuffer.DecodeFromBase64String(decryptedData);
             return publicKey;
         }

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using System.Net.Http;
 using Windows.Foundation;
 using Newtonsoft.Json.Linq;
-using AuthWin;
 
 namespace SoltaLix
 {
@@ -15,22 +14,22 @@ namespace SoltaLix
 
         public static void resetInstance()
         {
+            NativeXHRSender.resetInstance();
         }
 
         public void addGlobalHeader([In] string headerString)
         {
+            NativeXHRSender.getInstance().addGlobalHeader(headerString);
         }
 
         public string getGlobalHeaders()
         {
-            return WLUtils.GLOBAL_HEADERS;
+            return NativeXHRSender.getInstance().getGlobalHeaders();
         }
 
         public void removeGlobalHeader([In] string headerString)
         {
-            if (WLUtils.removeHeader(headerString))
-            {
-            }
+            NativeXHRSender.getInstance().removeGlobalHeader(headerString);
         }
     }
 }

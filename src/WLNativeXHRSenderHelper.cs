@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
+using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Windows.Foundation;
 using Windows.Foundation.Collections;
 using Windows.Foundation.Metadata;
-using Windows.UI.Core;
-using Windows.UI.Popups;
-using AuthWin;
 
 namespace SoltaLix
 {
@@ -19,7 +17,7 @@ namespace SoltaLix
         {
             foreach (var pair in headers)
             {
-                WLUtils.addHeader(pair.Key, pair.Value as string);
+                HeaderRepository.getInstance().globalHeaders[pair.Key] = pair.Value as string;
             }
         }
 
@@ -27,9 +25,9 @@ namespace SoltaLix
         {
             Collection<KeyValuePair<string, string>> headersStr = null;
 
-            if (WLUtils.GLOBAL_HEADERS != null)
+            if (HeaderRepository.getInstance().globalHeaders != null)
             {
-                headersStr = WLUtils.HTTPHeader.toCollection(WLUtils.GLOBAL_HEADERS);
+                headersStr = new Collection<KeyValuePair<string, string>>(HeaderRepository.getInstance().globalHeaders.ToList());
             }
 
             if (headersStr != null)

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Net.Http;
 using Windows.Foundation;
-using Windows.UI.Popups;
 using System.Collections;
+using System.Linq;
 using Windows.Foundation.Collections;
 using Newtonsoft.Json.Linq;
 
@@ -11,111 +11,111 @@ namespace SoltaLix
 {
     public sealed partial class Win8Logger
     {
-        private Win8Logger()
+        private Win8Logger2 logger;
+
+        private Win8Logger(Win8Logger2 logger)
         {
+            this.logger = logger;
         }
 
         public static bool getCapture()
         {
-            return Win8Logger.isCaptureLogs();
+            return Win8Logger2.getCapture();
         }
 
         public static string readFromIsolatedStorage()
         {
-            return Win8Logger.getLogData();
+            return Win8Logger2.readFromIsolatedStorage();
         }
 
         public static void setCapture([In] bool capture)
         {
-            Win8Logger.setCaptureLogs(capture);
+            Win8Logger2.setCapture(capture);
         }
 
         public static void checkFileSize()
         {
-            Win8Logger.checkMaxLogSize();
+            Win8Logger2.checkFileSize();
         }
 
         public static void deleteLogData()
         {
-            Win8Logger.clearLogFile();
+            Win8Logger2.deleteLogData();
         }
 
         public static IDictionary<string, LEVEL> getFilters()
         {
-            return new Dictionary<string, LEVEL>();
+            return Win8Logger2.getFilters().ToDictionary(item => item.Key, item => (LEVEL)item.Value);
         }
 
         public static SoltaLix.Win8Logger getInstance([In] string pkg)
         {
-            return new Win8Logger();
+            return new Win8Logger(Win8Logger2.getInstance(pkg));
         }
 
         public static LEVEL getLevel()
         {
-            return LEVEL._ANALYTICS;
+            return (LEVEL)Win8Logger2.getLevel();
         }
 
         public static int getMaxFileSize()
         {
-            return Win8Logger.getMaxLogSize();
+            return Win8Logger2.getMaxFileSize();
         }
 
         public static void setFilters([In] IDictionary<string, LEVEL> _filters)
         {
-            foreach (var item in _filters)
-            {
-                Win8Logger.setLogLevel(item.Key, (int)item.Value);
-            }
+            Win8Logger2.setFilters(_filters.ToDictionary(item => item.Key, item => (LogLevel)item.Value));
         }
 
         public static void setLevel([In] LEVEL desiredLevel)
         {
-            Win8Logger.setLogLevel(Win8Logger.ALL_LOGGERS_STRING, (int)desiredLevel);
+            Win8Logger2.setLevel((LogLevel)desiredLevel);
         }
 
         public static void setMaxFileSize([In] int fileSize)
         {
-            Win8Logger.setMaxLogSize(fileSize);
+            Win8Logger2.setMaxFileSize(fileSize);
         }
 
         public void analytics([In] string text)
         {
-            Win8Logger.writeLog(LEVEL._ANALYTICS, text);
+            logger.analytics(text);
         }
 
         public void debug([In] string text)
         {
-            Win8Logger.writeLog(LEVEL.DEBUG, text);
+            logger.debug(text);
         }
 
         public void error([In] string text)
         {
-            Win8Logger.writeLog(LEVEL.ERROR, text);
+            logger.error(text);
         }
 
         public void fatal([In] string text)
         {
-            Win8Logger.writeLog(LEVEL.FATAL, text);
+            logger.fatal(text);
         }
 
         public void info([In] string text)
         {
-            Win8Logger.writeLog(LEVEL.INFO, text);
+            logger.info(text);
         }
 
         public void log([In] string text)
         {
-            Win8Logger.writeLog(LEVEL.LOG, text);
+            logger.log(text);
         }
 
         public void trace([In] string text)
         {
-            Win8Logger.writeLog(LEVEL.TRACE, text);
+            logger.trace(text);
         }
 
         public void warn([In] string text)
         {
-            Win8Logger.writeLog(LEVEL.WARN, text);
+            logger.warn(text);
         }
     }
 }

@@ -1,24 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Text;
 using Windows.Storage;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Windows.Web.Http;
-using Windows.Security.Credentials;
 using Windows.Security.Cryptography.Core;
 using Windows.Security.Cryptography;
 using Windows.Storage.Streams;
-using Windows.Web.Http.Filters;
-using Windows.Web.Http.Headers;
 using Newtonsoft.Json;
 using Windows.Foundation;
 using Windows.Foundation.Metadata;
 using System.Runtime.InteropServices;
 using Windows.ApplicationModel;
-using Windows.Storage.Pickers;
 
 namespace SoltaLix
 {
@@ -242,29 +238,67 @@ namespace SoltaLix
 
         private static void writeToLocalAppStorage(string text, string file)
         {
+            if (captureStuff)
+            {
+                Directory.CreateDirectory(getLocalPath(FOLDER));
+                File.AppendAllText(getLocalPath(file), text);
+            }
         }
 
+        /// <summary>
+        /// Once the log is past the max size, it becomes the second file, in place of the one before.
+        /// </summary>
         public static void checkFileSize()
         {
+            if (getFileSize() > maxFileSize)
+            {
+                File.Move(getLocalPath(LOG_FILE_1), getLocalPath(LOG_FILE_2), true);
+            }
         }
 
         public static string readFromIsolatedStorage()
         {
             StringBuilder stringBuilder = new StringBuilder();
 
+            foreach (string file in new string[] { LOG_FILE_2, LOG_FILE_1 })
+            {
+                if (File.Exists(getLocalPath(file)))
+                {
+                    stringBuilder.Append(File.ReadAllText(getLocalPath(file)));
+                }
+            }
                 return stringBuilder.ToString();
         }
 
         private static long getFileSize()
         {
             long result = 0; 
+            FileInfo logFile = new FileInfo(getLocalPath(LOG_FILE_1));
+            if (logFile.Exists)
+            {
+                result = logFile.Length;
+            }
 
             return result;
         }
 
         public static void deleteLogData()
         {
+            foreach (string file in new string[] { LOG_FILE_1, LOG_FILE_2 })
+            {
+                if (File.Exists(getLocalPath(file)))
+                {
+                    File.Delete(getLocalPath(file));
+                }
+            }
+        }
 
+        /// <summary>
+        /// The file's path in the app's local folder; the names above use the '\' separator.
+        /// </summary>
+        private static string getLocalPath(string file)
+        {
+            return Path.Combine(ApplicationData.Current.LocalFolder.Path, file.Replace('\\', Path.DirectorySeparatorChar));
         }
 
         private static string DictToJson(IDictionary<string, object> dict)

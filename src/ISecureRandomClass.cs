@@ -1,0 +1,6 @@
+namespace SoltaLix
+{
+    internal interface ISecureRandomClass
+    {
+    }
+}

@@ -91,7 +91,10 @@ namespace Windows.Storage
             lock (values)
             {
                 bool removed = values.Remove(key);
-                save();
+                if (removed)
+                {
+                    save();
+                }
                 return removed;
             }
         }

@@ -179,6 +179,10 @@ namespace SoltaLix
             }
 
             httpHeaders.Add("timeout", "" + timeOut);
+            if (timeOut > 0)
+            {
+                httpClient.Timeout = TimeSpan.FromMilliseconds(timeOut);
+            }
 
             addGlobalHeadersToRequestHeaders(httpHeaders);
 
@@ -192,9 +196,12 @@ namespace SoltaLix
                 else
                 { // POST & PUT requests
                     // Prepare content
-                    HttpContent httpContent = new StringContent(dataStr);
-                    httpContent.Headers.ContentType =
-                            MediaTypeHeaderValue.Parse(contentTypeVal);
+                    HttpContent httpContent = (dataStr == null) ? null : new StringContent(dataStr);
+                    if (httpContent != null && contentTypeVal != null)
+                    {
+                        httpContent.Headers.ContentType =
+                                MediaTypeHeaderValue.Parse(contentTypeVal);
+                    }
                     var httpRequestMessage =
                     new HttpRequestMessage(
                             new HttpMethod(httpMethod),
@@ -209,9 +216,9 @@ namespace SoltaLix
                 {
                     Task t = response.Content.ReadAsStreamAsync().ContinueWith(x =>
                     {
-                        var temp = x.Result;
-                        Stream gzipStream = new SharpCompress.Compressors.Deflate.GZipStream(temp, SharpCompress.Compressors.CompressionMode.Decompress);
-                        StreamReader reader = new StreamReader(gzipStream);
+                        using var temp = x.Result;
+                        using Stream gzipStream = new SharpCompress.Compressors.Deflate.GZipStream(temp, SharpCompress.Compressors.CompressionMode.Decompress);
+                        using StreamReader reader = new StreamReader(gzipStream);
 
                         responseBody = reader.ReadToEnd();
                     });
@@ -257,9 +264,11 @@ namespace SoltaLix
                 }
                 responseJSON = buildResponseJSON(0, e.Message, "", null, innerMessage);
             }
-
-            handler.Dispose();
-            httpClient.Dispose();
+            finally
+            {
+                handler.Dispose();
+                httpClient.Dispose();
+            }
             return responseJSON.ToString();
 
         }

@@ -167,13 +167,17 @@ namespace SoltaLix
 						reader.Read(modulus, 0, modulus.Length);
 
 						// DER prefixes a zero byte when the top bit is set. That byte is dropped
-						// before base64, and the modulus key is written only in this branch.
+						// before base64.
 						if (modulus[0] == 0x00)
 						{
 							byte[] modulus2 = new byte[modulus.Length - 1];
 							Array.Copy(modulus, 1, modulus2, 0, modulus.Length - 1);
 							jsonObj.Add("modulus", Convert.ToBase64String(modulus2));
 
+						}
+						else
+						{
+							jsonObj.Add("modulus", Convert.ToBase64String(modulus));
 						}
 
 						if (reader.ReadByte() == 0x02)

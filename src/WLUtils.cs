@@ -157,6 +157,10 @@ namespace SoltaLix
                             response.Add("modulus", Convert.ToBase64String(newModulus));//Convert modulus to base64
 
                         }
+                        else
+                        {
+                            response.Add("modulus", Convert.ToBase64String(modulus));
+                        }
 
                         //read Exponent
                         if (reader.ReadByte() == 0x02)

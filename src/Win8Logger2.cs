@@ -57,9 +57,10 @@ namespace SoltaLix
         {
             Win8Logger2 logger = null;
 
-            if (!instances.TryGetValue(pkg, out logger))
+            if (!instances.TryGetValue(pkg ?? "", out logger))
             {
                  logger = new Win8Logger2(pkg);  
+                 instances[pkg ?? ""] = logger;
             }
 
             return logger;

@@ -99,6 +99,9 @@ namespace SoltaLix.Tests
             Assert.StartsWith("POST", (string)response["responseText"]);
             Assert.Equal("yes", (string)response["headers"]["X-Test"]);
             Assert.Null(response["headers"]["Set-Cookie"]);
+
+            JObject deleted = send(new JObject { { "url", root + "item" }, { "method", "DELETE" }, { "headers", new JObject() } }.ToString());
+            Assert.StartsWith("DELETE", (string)deleted["responseText"]);
         }
 
         [Fact]

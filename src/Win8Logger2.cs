@@ -76,8 +76,7 @@ namespace SoltaLix
 
         public static IDictionary<string, LogLevel> /* string:Level */ getFilters()
         {
-            IDictionary<string, LogLevel> rslt = filters;
-            return rslt;
+            return filters;
         }
 
         public static void setLevel([In]LogLevel desiredLevel)
@@ -87,8 +86,7 @@ namespace SoltaLix
 
         public static LogLevel getLevel()
         {
-                LogLevel rslt = ((level).Equals(LogLevel.NONE)) ? DEFAULT_level : level;
-                return rslt;
+                return level.Equals(LogLevel.NONE) ? DEFAULT_level : level;
         }
 
         public static void setCapture([In]bool capture)
@@ -98,8 +96,7 @@ namespace SoltaLix
 
         public static bool getCapture()
         {
-            bool rslt = captureStuff;
-            return rslt;
+            return captureStuff;
         }
 
         public static void setMaxFileSize([In]int fileSize)
@@ -128,10 +125,9 @@ namespace SoltaLix
         public void trace(string text)
         {
             LogLevel level = getLevel();
-            if (((int)level) >= 600)
+            if (level >= LogLevel.TRACE)
             {
-                LoggerObject loggerObject;
-                 loggerObject = new LoggerObject(getTimeStamp(), "trace", package, text, null);
+                LoggerObject loggerObject = new LoggerObject(getTimeStamp(), "trace", package, text, null);
                  string jsonLog = JsonConvert.SerializeObject(loggerObject);
                 
                 writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
@@ -141,11 +137,9 @@ namespace SoltaLix
         public void debug(string text)
         {
             LogLevel level = getLevel();
-            if (((int)level) >= 500)
+            if (level >= LogLevel.DEBUG)
             {
-                LoggerObject loggerObject;
-
-                loggerObject = new LoggerObject(getTimeStamp(), "debug", package, text, null);
+                LoggerObject loggerObject = new LoggerObject(getTimeStamp(), "debug", package, text, null);
                 string jsonLog = JsonConvert.SerializeObject(loggerObject);
 
                 writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
@@ -155,11 +149,9 @@ namespace SoltaLix
         public void log(string text)
         {
             LogLevel level = getLevel();
-            if (((int)level) >= 400)
+            if (level >= LogLevel.LOG)
             {
-                LoggerObject loggerObject;
-
-                 loggerObject = new LoggerObject(getTimeStamp(), "log", package, text, null);
+                LoggerObject loggerObject = new LoggerObject(getTimeStamp(), "log", package, text, null);
                 string jsonLog = JsonConvert.SerializeObject(loggerObject);
                 
                 writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
@@ -169,11 +161,9 @@ namespace SoltaLix
         public void info(string text)
         {
             LogLevel level = getLevel();
-            if (((int)level) >= 300)
+            if (level >= LogLevel.INFO)
             {
-                LoggerObject loggerObject;
-
-                 loggerObject = new LoggerObject(getTimeStamp(), "info", package, text, null);
+                LoggerObject loggerObject = new LoggerObject(getTimeStamp(), "info", package, text, null);
                 string jsonLog = JsonConvert.SerializeObject(loggerObject);
 
                 writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
@@ -183,11 +173,9 @@ namespace SoltaLix
         public void warn(string text)
         {
             LogLevel level = getLevel();
-            if (((int)level) >= 200)
+            if (level >= LogLevel.WARN)
             {
-                LoggerObject loggerObject;
-
-                loggerObject = new LoggerObject(getTimeStamp(), "warn", package, text, null);
+                LoggerObject loggerObject = new LoggerObject(getTimeStamp(), "warn", package, text, null);
                 string jsonLog = JsonConvert.SerializeObject(loggerObject);
 
                 writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
@@ -197,11 +185,9 @@ namespace SoltaLix
         public void error(string text)
         {
             LogLevel level = getLevel();
-            if (((int)level) >= 100)
+            if (level >= LogLevel.ERROR)
             {
-                LoggerObject loggerObject;
-
-                loggerObject = new LoggerObject(getTimeStamp(), "error", package, text, null);
+                LoggerObject loggerObject = new LoggerObject(getTimeStamp(), "error", package, text, null);
                 string jsonLog = JsonConvert.SerializeObject(loggerObject);
 
                 writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
@@ -211,11 +197,9 @@ namespace SoltaLix
         public void fatal(string text)
         {
             LogLevel level = getLevel();
-            if (((int)level) >= 50)
+            if (level >= LogLevel.FATAL)
             {
-                LoggerObject loggerObject;
-
-                loggerObject = new LoggerObject(getTimeStamp(), "fatal", package, text, null);
+                LoggerObject loggerObject = new LoggerObject(getTimeStamp(), "fatal", package, text, null);
                 string jsonLog = JsonConvert.SerializeObject(loggerObject);
 
                 writeToLocalAppStorage(jsonLog + ",", LOG_FILE_1);
@@ -225,11 +209,9 @@ namespace SoltaLix
         public void analytics(string text)
         {
             LogLevel level = getLevel();
-            if (((int)level) >= 25)
+            if (level >= LogLevel._ANALYTICS)
             {
-                LoggerObject loggerObject;
-
-                loggerObject = new LoggerObject(getTimeStamp(), "analytics", package, text, null);
+                LoggerObject loggerObject = new LoggerObject(getTimeStamp(), "analytics", package, text, null);
                 string jsonLog = JsonConvert.SerializeObject(loggerObject);
 
                 

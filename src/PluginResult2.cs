@@ -12,7 +12,7 @@ namespace SoltaLix
 
         public bool isSuccess
         {
-            get { return (int)statusCode == 0 || statusCode == ResultCode.OK; }
+            get { return statusCode == ResultCode.NO_RESULT || statusCode == ResultCode.OK; }
         }
 
         public PluginResult2([In] ResultCode status) : this(status, StatusMessages[(int)status])

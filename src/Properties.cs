@@ -65,7 +65,7 @@ namespace SoltaLix
                 {
                     if (!line.StartsWith(HASH))
                     {
-                        String[] nameValuePair = line.Split(new char[] { '=' }, 2);
+                        String[] nameValuePair = line.Split(WLConsts.EQUALSIGN, 2);
                         if (nameValuePair.Length >= 2)
                         {
                             nameValuePair[0] = nameValuePair[0].Trim();

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Windows.Foundation.Metadata;
+using System.Net;
 using System.Net.Http;
 using System.IO;
 using System.Net.Http.Headers;
@@ -132,7 +133,7 @@ namespace SoltaLix
 
             var dataStr = (String)jsonRequest.GetValue("body");
 
-            var headerss = (JObject)jsonRequest.GetValue("headers");
+            var requestHeaders = (JObject)jsonRequest.GetValue("headers");
 
             var timeOut = Convert.ToInt32((String)jsonRequest.GetValue("timeout"));
 
@@ -156,25 +157,25 @@ namespace SoltaLix
 
             var httpHeaders = httpClient.DefaultRequestHeaders;
 
-            foreach (KeyValuePair<String, JToken> header in headerss)
+            foreach (KeyValuePair<String, JToken> header in requestHeaders)
             {
                 var key = header.Key;
                 var val = (JToken)(String)header.Value;
 
                 if (key.Equals("Authorization"))
                 {
-                    if (!((JToken)val).ToString().Equals(""))
+                    if (!val.ToString().Equals(""))
                     {
-                        httpHeaders.TryAddWithoutValidation(key, ((JToken)val).ToString());
+                        httpHeaders.TryAddWithoutValidation(key, val.ToString());
                     }
                 }
                 else if (key.Equals("Content-type") || key.Equals("Content-Type"))
                 {
-                    contentTypeVal = ((JToken)val).ToString();
+                    contentTypeVal = val.ToString();
                 }
                 else
                 {
-                    httpHeaders.Add(key, ((JToken)val).ToString());
+                    httpHeaders.Add(key, val.ToString());
                 }
             }
 
@@ -232,7 +233,7 @@ namespace SoltaLix
                 responseHeaders = response.Headers;
 
                 // Check if redirect status code is 307 (interceped status)
-                if ((int)response.StatusCode == 307)
+                if (response.StatusCode == HttpStatusCode.TemporaryRedirect)
                 {
                     responseJSON = buildResponseJSON(
                             222,
@@ -244,7 +245,7 @@ namespace SoltaLix
                 else
                 {
                     responseJSON = buildResponseJSON(
-                            (int)(response.StatusCode),
+                            (int)response.StatusCode,
                             response.ReasonPhrase,
                             responseBody,
                             responseHeaders,
@@ -287,11 +288,11 @@ namespace SoltaLix
                 for (var i = 0; i < responseHeaders.ToArray().Length; i++)
                 {
                     var h = Enumerable.ElementAt(responseHeaders, i);
-                    var key = h.Key.ToString();
+                    var key = h.Key;
 
                     if (!key.ToLower().Contains("set-cookie"))
                     {
-                        var val = Enumerable.ElementAt(Enumerable.ElementAt(responseHeaders, i).Value, 0);
+                        var val = Enumerable.ElementAt(h.Value, 0);
                         headers.Add(key, val);
                     }
                 }

@@ -28,13 +28,13 @@ namespace SoltaLix
 				{
 					String[] values = JsonConvert.DeserializeObject<String[]>(parameters);
 					ProccessAppAuthClass hash = new ProccessAppAuthClass();
-					String app = Windows.ApplicationModel.Package.Current.Id.FamilyName;
-					String platform = wlConfig.getAppId();
+					String familyName = Windows.ApplicationModel.Package.Current.Id.FamilyName;
+					String appId = wlConfig.getAppId();
 					// An empty array throws here and lands in the catch as ERROR.
-					String webResource = hash.appAuth(values[0], platform, app);
+					String hashedData = hash.appAuth(values[0], appId, familyName);
 
 
-					return new PluginResult2(ResultCode.OK, webResource);
+					return new PluginResult2(ResultCode.OK, hashedData);
 				}
 				catch (Exception e)
 				{

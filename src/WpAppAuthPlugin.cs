@@ -29,12 +29,12 @@ namespace SoltaLix
 						WLConfig2 wlConfig = WLConfig2.getWLConfig();
 						String[] values = JsonConvert.DeserializeObject<String[]>(parameters);
 						ProccessAppAuthClassWP hash = new ProccessAppAuthClassWP();
-						String app = Windows.ApplicationModel.Package.Current.Id.FamilyName;
-						String platform = wlConfig.getAppId();
-						String webResource = hash.appAuth(values[0], platform, app);
+						String familyName = Windows.ApplicationModel.Package.Current.Id.FamilyName;
+						String appId = wlConfig.getAppId();
+						String hashedData = hash.appAuth(values[0], appId, familyName);
 
 
-						return new PluginResult2(ResultCode.OK, webResource);
+						return new PluginResult2(ResultCode.OK, hashedData);
 					}
 					catch (Exception e)
 					{

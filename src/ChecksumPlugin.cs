@@ -85,10 +85,9 @@ namespace SoltaLix
                 {
                     // A new package version may ship different resources, so a mismatch after an
                     // update becomes the new baseline instead of a failure.
-                    if (storedAppVersion == null || !(currentAppVersion).Equals(storedAppVersion))
+                    if (storedAppVersion == null || !currentAppVersion.Equals(storedAppVersion))
                     {
-                        localSettings.Values["wlAppVersion"] = packageVersion.Major + "." + packageVersion.Minor +
-                                "." + packageVersion.Build + "." + packageVersion.Revision;
+                        localSettings.Values["wlAppVersion"] = currentAppVersion;
                         localSettings.Values["wlResourceChecksum"] = resourceChecksum;
                         return true;
                     }

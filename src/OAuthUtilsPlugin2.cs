@@ -113,7 +113,7 @@ namespace SoltaLix
 			{
 				try
 				{
-					var cert = new byte[1024];
+					byte[] cert;
 					IBuffer iBuffer = CryptographicBuffer.DecodeFromBase64String(keyPair);
 					CryptographicBuffer.CopyToByteArray(iBuffer, out cert);
 					var modAndExp = internalGetModulusAndExponent(cert);
@@ -151,7 +151,7 @@ namespace SoltaLix
 				// length byte. For example, a SEQUENCE length of 13 and a 9-byte OID leave 2
 				// bytes.
 				int remSeqLen = sequenceLength - 2 - oid.Length;
-				byte[] remSeq = reader.ReadBytes(remSeqLen);
+				reader.ReadBytes(remSeqLen);
 			}
 			if (reader.ReadByte() == 0x03)
 			{
@@ -170,9 +170,9 @@ namespace SoltaLix
 						// before base64.
 						if (modulus[0] == 0x00)
 						{
-							byte[] modulus2 = new byte[modulus.Length - 1];
-							Array.Copy(modulus, 1, modulus2, 0, modulus.Length - 1);
-							jsonObj.Add("modulus", Convert.ToBase64String(modulus2));
+							byte[] newModulus = new byte[modulus.Length - 1];
+							Array.Copy(modulus, 1, newModulus, 0, modulus.Length - 1);
+							jsonObj.Add("modulus", Convert.ToBase64String(newModulus));
 
 						}
 						else

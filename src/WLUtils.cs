@@ -95,15 +95,14 @@ namespace SoltaLix
         //Modulus and Exponent
         //http://stackoverflow.com/questions/3533050/how-to-obtain-the-modulus-and-exponent-of-rsa-public-key
 
-        public static JObject getModulusAndExponent(Windows.Storage.Streams.IBuffer keyPairBuffer)
+        public static JObject getModulusAndExponent(Windows.Storage.Streams.IBuffer publicKeyBuffer)
         {
             try
             {
-                byte[] privateKey = new byte[1024];
-                CryptographicBuffer.CopyToByteArray(keyPairBuffer, out privateKey);
+                byte[] publicKey;
+                CryptographicBuffer.CopyToByteArray(publicKeyBuffer, out publicKey);
 
-                JObject mAndE = internalGetModulusAndExponent(privateKey);
-                return mAndE;
+                return internalGetModulusAndExponent(publicKey);
             }
             catch (Exception e)
             {
@@ -200,12 +199,12 @@ namespace SoltaLix
         private static HashAlgorithmProvider alg = HashAlgorithmProvider.OpenAlgorithm("MD5");
         private static CryptographicHash hash = alg.CreateHash();
 
-        public async static Task<String> listFilesAndFolders(String ignoredExtenstions)
+        public async static Task<String> listFilesAndFolders(String ignoredExtensions)
         {
             String[] ignoredExt = null;
-            if (ignoredExtenstions != null)
+            if (ignoredExtensions != null)
             {
-                ignoredExt = ignoredExtenstions.Split(',');
+                ignoredExt = ignoredExtensions.Split(',');
             }
             folderContents = new StringBuilder();
             folderContents.AppendLine(FOLDER_PREFIX + installedLocation.Name);

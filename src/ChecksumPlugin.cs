@@ -1,7 +1,7 @@
 /*
  * Decides whether the bundled web resources still match a checksum saved in local settings,
  * guarded by a feature flag. calculateChecksum runs on a thread-pool task and wraps the outcome of
- * checksumvalidation in a PluginResult2. checksumvalidation builds a fresh checksum from the
+ * checksumValidation in a PluginResult2. checksumValidation builds a fresh checksum from the
  * resource folders and compares it with the saved checksum and the saved package version. It
  * rewrites both settings whenever it accepts a new baseline.
  */
@@ -33,7 +33,7 @@ namespace SoltaLix
                     if (funcFlag != null && !funcFlag.Trim().Equals("") &&
                                 funcFlag.ToLowerInvariant().Equals("true"))
                     {
-                        return new PluginResult2(ResultCode.OK, await checksumvalidation());
+                        return new PluginResult2(ResultCode.OK, await checksumValidation());
                     }
                     else
                     {
@@ -57,7 +57,7 @@ namespace SoltaLix
         /// stores a new baseline and returns true. It returns false only when the checksum differs
         /// under an unchanged version.
         /// </summary>
-        private async Task<bool> checksumvalidation()
+        private async Task<bool> checksumValidation()
         {
             string ignoredExtensions = wlConfig.getWebResourceIgnoredExts();
             String resourceChecksum = await WLUtils.listFilesAndFolders(ignoredExtensions);

@@ -23,16 +23,16 @@ namespace SoltaLix
 
         internal static void applyGlobalHeaders(HttpRequestMessage request)
         {
-            Collection<KeyValuePair<string, string>> headersStr = null;
+            Collection<KeyValuePair<string, string>> globalHeaders = null;
 
             if (HeaderRepository.getInstance().globalHeaders != null)
             {
-                headersStr = new Collection<KeyValuePair<string, string>>(HeaderRepository.getInstance().globalHeaders.ToList());
+                globalHeaders = new Collection<KeyValuePair<string, string>>(HeaderRepository.getInstance().globalHeaders.ToList());
             }
 
-            if (headersStr != null)
+            if (globalHeaders != null)
             {
-                foreach (KeyValuePair<string, string> header in headersStr)
+                foreach (KeyValuePair<string, string> header in globalHeaders)
                 {
                     if (request != null)
                     {

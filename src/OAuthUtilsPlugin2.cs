@@ -113,10 +113,10 @@ namespace SoltaLix
 			{
 				try
 				{
-					byte[] cert;
+					byte[] keyBytes;
 					IBuffer iBuffer = CryptographicBuffer.DecodeFromBase64String(keyPair);
-					CryptographicBuffer.CopyToByteArray(iBuffer, out cert);
-					var modAndExp = internalGetModulusAndExponent(cert);
+					CryptographicBuffer.CopyToByteArray(iBuffer, out keyBytes);
+					var modAndExp = internalGetModulusAndExponent(keyBytes);
 					return new PluginResult2(ResultCode.OK, modAndExp);
 				}
 				catch (Exception e)
